@@ -1,0 +1,21 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using ShortCircuit.Views;
+
+namespace ShortCircuit.Models.Objects
+{
+    /// <summary>
+    /// ObstacleType2 repeats these members in the same order, so both enums share underlying
+    /// values.
+    /// </summary>
+    public enum ObstacleType
+    {
+        Wall, Ceiling, Ground, Platform, Hazard, GameOver, Breakable, FireNozzle, Fire
+    }
+
+    public enum ObstacleType2
+    {
+        Wall, Ceiling, Ground, Platform, Hazard, GameOver, Breakable, FireNozzle, Fire
+    }
+}

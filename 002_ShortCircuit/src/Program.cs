@@ -1,0 +1,17 @@
+namespace ShortCircuit
+{
+#if WINDOWS || LINUX
+    /// <summary>
+    /// The main class.
+    /// </summary>
+    internal static class Program {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        static void Main(string[] args) {
+            using (GameEngine game = new GameEngine())
+                game.Run();
+        }
+    }
+#endif
+}
