@@ -89,6 +89,7 @@ namespace Prototyping
             size.Y = texture.Height * scale;
             if (exists)
             {
+                position = ConvertUnits.ToDisplayUnits(gBody.Position);
                 Update();
                 // direction is a unit vector applied as a force every frame, so the bullet keeps
                 // accelerating. The stored speed does not scale this force.

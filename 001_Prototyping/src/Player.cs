@@ -82,6 +82,7 @@ namespace Prototyping
                 {
                     if (bullets[i].exists) bullets[i].UpdateBullet();
                 }
+                position = ConvertUnits.ToDisplayUnits(gBody.Position);
                 MouseState MState = Mouse.GetState();
                 mousePosition = new Vector2(MState.X, MState.Y);
                 // Both ends are in pixels. A pointer exactly on the ship makes this zero, and

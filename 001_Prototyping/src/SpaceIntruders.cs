@@ -58,6 +58,7 @@ namespace Prototyping
         float updateRate;
         Player player;
         CollisionManager cM;
+        EnemyManager eM;
         ParallaxingBackground pB;
         public Cursor cursor;
         SpriteFont font;
@@ -134,6 +135,8 @@ namespace Prototyping
             // Must run before base.Initialize, which triggers LoadContent where these objects get
             // textures and physics bodies.
             cM = new CollisionManager();
+            eM = new EnemyManager();
+            eM.asteroidsBehavior();
 
             base.Initialize();
         }
@@ -152,6 +155,9 @@ namespace Prototyping
 
             //players
             player.setTexturesAndSFX(Content.Load<Texture2D>("player/playerShip1_blue"),Content.Load<Texture2D>("player/laserBlue01"),Content.Load<SoundEffect>("player/laser"));
+
+            //enemies
+            eM.setTexturesAndSFX(Content.Load<Texture2D>("enemy/enemyShip"), Content.Load<Texture2D>("player/laserBlue01"), Content.Load<SoundEffect>("player/laser"));
             
             //backgrounds
             pB.setTextures(Content.Load<Texture2D>("misc/blue"));
@@ -217,6 +223,10 @@ namespace Prototyping
             //Update player
             
             player.Update(kState, Keys.W, Keys.S, Keys.A, Keys.D, Keys.Space, cursor, world);
+
+            //Update enemies and their hits
+            eM.UpdateEnemies(gameTime, player);
+            cM.playerColliding(player, eM);
             
 
             // Checked after the player update, so the current frame's input still applies before
@@ -276,6 +286,9 @@ namespace Prototyping
             // Uses the camera view so the ship follows camera movement while the background and
             // cursor stay in screen space.
             player.PhysicsDrawPlayer(spriteBatch, view);
+
+            //Enemies
+            eM.drawEnemies(spriteBatch);
 
             //Cursor
             cursor.DrawRotation(spriteBatch);

@@ -126,6 +126,68 @@ namespace Prototyping.Tests
         }
 
         [Fact]
+        public void EnemiesFlyInFromBothSidesChaseTheShipAndTenHitsRemoveOne()
+        {
+            var ships = Input.Get<EnemyManager>(game, "eM").randomShips;
+            Assert.Equal(10, ships.Count(e => e.exists));
+            Assert.Equal(5, ships.Count(e => e.exists && e.position.X < 0));
+            Assert.Equal(5, ships.Count(e => e.exists && e.position.X > SpaceIntruders.CscreenW));
+
+            // The ship flies off to the right; the enemies turn after it.
+            Input.Pointer(1100, 360);
+            Input.Hold(Keys.W);
+            Input.Frames(game, 30);
+            Input.Hold();
+            Assert.True(Player.position.X > 605, "the ship's screen position follows its body");
+            Enemy chaser = ships[0];
+            Vector2 before = chaser.position;
+            Input.Frames(game, 5);
+            Vector2 toShip = Vector2.Normalize(Player.position - before);
+            Assert.True(Vector2.Dot(chaser.position - before, toShip) > 3, "the enemy closes in on the ship");
+
+            // An enemy in the line of fire takes one health a hit, and is gone after ten.
+            Enemy target = ships[5];
+            target.position = Player.position + new Vector2(0, -250);
+            Input.Pointer((int)Player.position.X, 20);
+            for (int shot = 0; shot < 40 && target.exists; shot++)
+            {
+                Input.Hold(Keys.Space);
+                Input.Frames(game, 1);
+                Input.Hold();
+                Input.Frames(game, 4);
+            }
+            Assert.Equal(0, target.health);
+            Assert.False(target.exists);
+        }
+
+        [Fact]
+        public void CollisionManagerParksTheHittingBulletAndTakesOneHealth()
+        {
+            var eM = Input.Get<EnemyManager>(game, "eM");
+            var cM = Input.Get<CollisionManager>(game, "cM");
+            Enemy enemy = eM.randomShips[0];
+            enemy.rectangle = new Rectangle(300, 300, 50, 50);
+            Bullet shot = Player.bullets[3];
+            shot.exists = true;
+            shot.rectangle = new Rectangle(310, 310, 9, 27);
+            cM.playerColliding(Player, eM);
+            Assert.Equal(9, enemy.health);
+            Assert.False(shot.exists);
+            Assert.Equal(new Vector2(-1000, -1000), shot.position);
+            Assert.False(shot.rectangle.Intersects(enemy.rectangle));
+
+            // An enemy bullet that reaches the ship takes its health; at zero every enemy stops.
+            Player.rectangle = new Rectangle(600, 300, 50, 40);
+            Player.health = 1;
+            Bullet enemyShot = eM.randomShips[2].bullets[0];
+            enemyShot.rectangle = new Rectangle(610, 310, 9, 27);
+            cM.playerColliding(Player, eM);
+            Assert.Equal(new Vector2(1000, 1000), enemyShot.position);
+            Assert.False(Player.exists);
+            Assert.All(eM.randomShips, e => Assert.False(e.exists));
+        }
+
+        [Fact]
         public void EscapeClosesTheWindow()
         {
             bool exiting = false;
