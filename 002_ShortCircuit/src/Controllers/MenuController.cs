@@ -32,7 +32,7 @@ namespace ShortCircuit.Controllers
 
         public void InitializeLevels()
         {
-            string levelPath = cm.RootDirectory + @"\Levels";
+            string levelPath = Path.Combine(AppContext.BaseDirectory, cm.RootDirectory, "Levels");
             int beginIndex, length;
 
             //iterate through every file in the Levels folder
