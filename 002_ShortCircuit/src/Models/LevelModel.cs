@@ -141,7 +141,7 @@ namespace ShortCircuit.Models
             alternateEndScreenTex = new List<Texture2D>();
             altEndLength = 0;
             fireTimeMax = 50;
-            fireTimeCurrent = fireTimeMax;
+            fireTimeCurrent = 1; // the first Update toggles, so the flames start lit and solid
 
             death = content.Load<Texture2D>("images\\DIE");
 			
