@@ -497,7 +497,8 @@ namespace ShortCircuit.Tests
 
             Frames(50);
             ReachExit(8.775f);
-            Tap(Keys.Space);
+            Hold(Keys.Space);
+            Frames(5);
             Assert.Equal(MenuState.Start, Menu.menuState);
         }
 

@@ -490,9 +490,9 @@ namespace ShortCircuit.Models
                 // buttons and About are ignored.
                 if (!this.showCredits)
                 {
-                    // The chip input starts the first level directly. levelIndex 0 must stay
-                    // matched with "101".
-                    if (input.UsingChip)
+                    // The chip input starts the first level directly, but not the press that left
+                    // the last level's Transition screen. levelIndex 0 must stay matched with "101".
+                    if (input.UsingChip && !spacebarPressed)
                     {
                         this.levelNum = "101";
                         this.levelIndex = 0;
