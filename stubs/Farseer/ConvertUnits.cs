@@ -25,11 +25,6 @@ namespace FarseerPhysics
             return simUnits * displayUnitsToSimUnitsRatio;
         }
 
-        public static Vector2 ToDisplayUnits(float x, float y)
-        {
-            return new Vector2(x, y) * displayUnitsToSimUnitsRatio;
-        }
-
         public static float ToSimUnits(float displayUnits)
         {
             return displayUnits * simUnitsToDisplayUnitsRatio;
