@@ -9,6 +9,9 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
+using FarseerPhysics;
+using FarseerPhysics.Dynamics;
+
 namespace Prototyping
 {
     /// <summary>
@@ -57,7 +60,7 @@ namespace Prototyping
         {
             return (float)Math.Atan2(direction.X, -direction.Y);
         }
-        public void Update(GameTime gameTime, Player player)
+        public void Update(GameTime gameTime, Player player, World world)
         {
             Update();
             size.X = texture.Width * scale;
@@ -106,9 +109,11 @@ namespace Prototyping
                 rotation = Vector2ToRadian(direction);
                 bRotation = BulletVector2ToRadian(direction);
                 // The flag fires once per timer cycle, when the count reaches shootNumber, and
-                // rearms when the count returns to 0. bulletsFired cycles through 0 to 8.
+                // rearms when the count returns to 0. Each firing spawns bullets[bulletsFired] at the
+                // ship toward the player; bulletsFired cycles through 0 to 8.
                 if(genericTimer.getCount() == shootNumber && fired == false)
                 {
+                    bullets[bulletsFired].Spawn(ConvertUnits.ToSimUnits(position.X), ConvertUnits.ToSimUnits(position.Y), direction, bRotation, world);
                     bulletsFired++;
                     if(bulletsFired >= 9)
                     {
@@ -157,6 +162,7 @@ namespace Prototyping
             }
         }
         public void drawEnemy(SpriteBatch spriteBatch) {
+            for (int i = 0; i < 10; i++) bullets[i].PhysicsDrawBullets(spriteBatch, Matrix.Identity);
             if (exists) DrawRotation(spriteBatch);
         }
     }

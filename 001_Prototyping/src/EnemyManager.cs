@@ -8,6 +8,8 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
+using FarseerPhysics.Dynamics;
+
 namespace Prototyping
 {
     /// <summary>
@@ -30,9 +32,9 @@ namespace Prototyping
         }
         /// <summary>
         /// Must run before the first UpdateEnemies, because Enemy.Update reads texture size even
-        /// for inactive ships.
+        /// for inactive ships, and a ship's bullets spawn from the outlines traced here.
         /// </summary>
-        public void setTexturesAndSFX(Texture2D enemyTexture, Texture2D bulletTexture, SoundEffect sE)
+        public void setTexturesAndSFX(Texture2D enemyTexture, Texture2D bulletTexture, SoundEffect sE, World world)
         {
             for (int i = 0; i < 20; i++)
             {
@@ -40,14 +42,15 @@ namespace Prototyping
                 for (int k = 0; k < 10; k++)
                 {
                     randomShips[i].bullets[k].setTextureAndSFX(bulletTexture, sE);
+                    randomShips[i].bullets[k].setupAsPhysicsObj(world, 1f, 1f, 1f, .8f);
                 }
             }
         }
-        public void UpdateEnemies(GameTime gameTime, Player player)
+        public void UpdateEnemies(GameTime gameTime, Player player, World world)
         {
             for(int i = 0; i < 20; i++)
             {
-                randomShips[i].Update(gameTime, player);
+                randomShips[i].Update(gameTime, player, world);
             }
         }
         public void drawEnemies(SpriteBatch spriteBatch)

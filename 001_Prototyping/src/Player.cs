@@ -83,6 +83,7 @@ namespace Prototyping
                     if (bullets[i].exists) bullets[i].UpdateBullet();
                 }
                 position = ConvertUnits.ToDisplayUnits(gBody.Position);
+                Update();
                 MouseState MState = Mouse.GetState();
                 mousePosition = new Vector2(MState.X, MState.Y);
                 // Both ends are in pixels. A pointer exactly on the ship makes this zero, and

@@ -157,7 +157,7 @@ namespace Prototyping
             player.setTexturesAndSFX(Content.Load<Texture2D>("player/playerShip1_blue"),Content.Load<Texture2D>("player/laserBlue01"),Content.Load<SoundEffect>("player/laser"));
 
             //enemies
-            eM.setTexturesAndSFX(Content.Load<Texture2D>("enemy/enemyShip"), Content.Load<Texture2D>("player/laserBlue01"), Content.Load<SoundEffect>("player/laser"));
+            eM.setTexturesAndSFX(Content.Load<Texture2D>("enemy/enemyShip"), Content.Load<Texture2D>("player/laserBlue01"), Content.Load<SoundEffect>("player/laser"), world);
             
             //backgrounds
             pB.setTextures(Content.Load<Texture2D>("misc/blue"));
@@ -225,7 +225,7 @@ namespace Prototyping
             player.Update(kState, Keys.W, Keys.S, Keys.A, Keys.D, Keys.Space, cursor, world);
 
             //Update enemies and their hits
-            eM.UpdateEnemies(gameTime, player);
+            eM.UpdateEnemies(gameTime, player, world);
             cM.playerColliding(player, eM);
             
 

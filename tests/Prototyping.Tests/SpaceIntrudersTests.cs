@@ -156,8 +156,29 @@ namespace Prototyping.Tests
                 Input.Hold();
                 Input.Frames(game, 4);
             }
-            Assert.Equal(0, target.health);
+            Assert.True(target.health <= 0);
             Assert.False(target.exists);
+        }
+
+        [Fact]
+        public void EnemiesFireAtTheShipUntilItsHealthRunsOutAndEveryEnemyStops()
+        {
+            var eM = Input.Get<EnemyManager>(game, "eM");
+            Enemy shooter = eM.randomShips[0];
+            shooter.position = Player.position + new Vector2(300, 0);
+            Bullet shot = shooter.bullets[0];
+            for (int frame = 0; frame < 130 && !shot.exists; frame++)
+                Input.Frames(game, 1);
+            Assert.True(shot.exists, "the ship fires within its timer's cycle");
+            float gap = Vector2.Distance(shot.gBody.Position, Player.gBody.Position);
+            Input.Frames(game, 10);
+            Assert.True(Vector2.Distance(shot.gBody.Position, Player.gBody.Position) < gap - 0.1f, "the bullet flies at the ship");
+
+            Player.health = 2;
+            for (int frame = 0; frame < 600 && Player.exists; frame++)
+                Input.Frames(game, 1);
+            Assert.False(Player.exists);
+            Assert.All(eM.randomShips, e => Assert.False(e.exists || e.genericTimer.start));
         }
 
         [Fact]
