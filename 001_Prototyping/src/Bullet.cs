@@ -58,8 +58,8 @@ namespace Prototyping
             initPhysics(world, restitution, friction, angularDamping, this.scale);
         }
         /// <summary>
-        /// verts must already exist from setupAsPhysicsObj. Every call creates a new body in the
-        /// world.
+        /// verts must already exist from setupAsPhysicsObj. Every call replaces the bullet's body
+        /// in the world with a new one.
         /// </summary>
         public void Spawn(float x, float y, Vector2 direction, float rotation, World world)
         {
@@ -67,6 +67,7 @@ namespace Prototyping
             this.direction = direction;
             this.rotation = rotation;
             List<Vertices> partition = Triangulate.ConvexPartition(verts, TriangulationAlgorithm.Bayazit, true, .001f);
+            if (gBody != null) world.RemoveBody(gBody);
             gBody = BodyFactory.CreateBody(world, position, 0.0f);
             gBody.BodyType = BodyType.Dynamic;
             List<Fixture> fixtures = FixtureFactory.AttachCompoundPolygon(partition, 1, gBody, null);

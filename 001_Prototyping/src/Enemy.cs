@@ -110,12 +110,12 @@ namespace Prototyping
                 bRotation = BulletVector2ToRadian(direction);
                 // The flag fires once per timer cycle, when the count reaches shootNumber, and
                 // rearms when the count returns to 0. Each firing spawns bullets[bulletsFired] at the
-                // ship toward the player; bulletsFired cycles through 0 to 8.
+                // ship toward the player; bulletsFired cycles through 0 to 9.
                 if(genericTimer.getCount() == shootNumber && fired == false)
                 {
                     bullets[bulletsFired].Spawn(ConvertUnits.ToSimUnits(position.X), ConvertUnits.ToSimUnits(position.Y), direction, bRotation, world);
                     bulletsFired++;
-                    if(bulletsFired >= 9)
+                    if(bulletsFired >= 10)
                     {
                         bulletsFired = 0;
                     }
@@ -144,7 +144,7 @@ namespace Prototyping
                     genericTimer.start = true;
                 }
             }
-            else if(health == 0) 
+            else if(health <= 0) 
             {
                 position.X = -100;
                 position.Y = -100;

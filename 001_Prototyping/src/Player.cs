@@ -86,10 +86,10 @@ namespace Prototyping
                 Update();
                 MouseState MState = Mouse.GetState();
                 mousePosition = new Vector2(MState.X, MState.Y);
-                // Both ends are in pixels. A pointer exactly on the ship makes this zero, and
-                // Normalize then yields NaN.
-                direction = mousePosition - ConvertUnits.ToDisplayUnits(gBody.Position);
-                direction.Normalize();
+                // Both ends are in pixels. A pointer exactly on the ship makes this zero, which
+                // has no direction, so the last one is kept.
+                Vector2 toPointer = mousePosition - ConvertUnits.ToDisplayUnits(gBody.Position);
+                if (toPointer != Vector2.Zero) direction = Vector2.Normalize(toPointer);
                 rotation = Vector2ToRadian(direction);
                 // Holding LeftShift acts as a brake through linear damping of 4.
                 if (newState.IsKeyDown(Keys.LeftShift))
@@ -148,8 +148,8 @@ namespace Prototyping
                     // pointer.
                     bullets[bulletsFired].Spawn(gBody.Position.X + direction.X, gBody.Position.Y + direction.Y, direction, gBody.Rotation, world);
                     bulletsFired++;
-                    // The index wraps when it reaches 49, so slots 0 to 48 are used in turn.
-                    if(bulletsFired == 49)
+                    // The index wraps when it reaches 50, so slots 0 to 49 are used in turn.
+                    if(bulletsFired == 50)
                     {
                         bulletsFired = 0;
                     }

@@ -73,6 +73,7 @@ namespace Prototyping
         public void resetTimer(int startTimeL, int timerLimitL, float countDurationL)
         {
             counter = startTimeL;
+            currentTime = 0f;
             startTime = startTimeL;
             timerLimit = timerLimitL;
             countDuration = countDurationL;

@@ -121,8 +121,14 @@ namespace Prototyping.Tests
                 Input.Hold();
                 Input.Frames(game, 1);
             }
-            Assert.Equal(49, Player.bullets.Count(b => b.exists));
-            Assert.False(Player.bullets[49].exists);
+            Assert.Equal(50, Player.bullets.Count(b => b.exists));
+
+            // The next shot reuses the first slot, and its old body leaves the world.
+            object oldBody = Input.Get<object>(Player.bullets[0].gBody, "Inner");
+            Input.Hold(Keys.Space);
+            Input.Frames(game, 1);
+            Assert.NotSame(oldBody, Input.Get<object>(Player.bullets[0].gBody, "Inner"));
+            Assert.Null(((nkast.Aether.Physics2D.Dynamics.Body)oldBody).World);
         }
 
         [Fact]
@@ -196,6 +202,17 @@ namespace Prototyping.Tests
             Assert.False(shot.exists);
             Assert.Equal(new Vector2(-1000, -1000), shot.position);
             Assert.False(shot.rectangle.Intersects(enemy.rectangle));
+
+            // Two bullets in one pass take a ship below zero; it is parked off screen all the same.
+            Enemy doomed = eM.randomShips[1];
+            doomed.health = 1;
+            doomed.position = new Vector2(300, 500);
+            doomed.rectangle = new Rectangle(300, 500, 50, 50);
+            Player.bullets[4].rectangle = Player.bullets[5].rectangle = new Rectangle(310, 510, 9, 27);
+            cM.playerColliding(Player, eM);
+            Assert.Equal(-1, doomed.health);
+            Input.Frames(game, 2);
+            Assert.Equal(new Vector2(-100, -100), doomed.position);
 
             // An enemy bullet that reaches the ship takes its health; at zero every enemy stops.
             Player.rectangle = new Rectangle(600, 300, 50, 40);

@@ -196,6 +196,12 @@ namespace ShortCircuit.Tests
             Assert.Equal(2, level.objList.OfType<Enemy>().Count());
             Assert.Single(level.imgList);
             Assert.Equal("ARROWS MOVE, UP JUMPS", level.textList.First().text);
+
+            // A level wider and taller than 100 tiles gets tile arrays to match.
+            LevelModel large = new LevelModel(content);
+            large.setBounds(new Point(150, 120));
+            large.AddTile(new Point(140, 110), "ground");
+            Assert.True(large.gridPlatform[140, 110]);
         }
 
         // ---- Play (S3–S8) through GameController, on level 101: its ground's top row is 29, so a
@@ -308,7 +314,10 @@ namespace ShortCircuit.Tests
             Player p = Put(gc, 40.5f);
             Run(gc, 2);
             Assert.True(p.gameOver);
-            Run(gc, 52);
+            Assert.False(p.restart);
+            Run(gc, 20);
+            Assert.True(p.restart, "set once the death strip has played");
+            Run(gc, 32);
             Assert.NotSame(first, gc.level);
             Assert.True(gc.level.player.disable);
             Assert.InRange(gc.level.player.Position.X, 0.7f, 0.8f);
@@ -328,6 +337,19 @@ namespace ShortCircuit.Tests
             Press(gc, on => input.UsingChip = on);
             Run(gc, 30);
             Assert.True(walker.hit);
+        }
+
+        [Fact]
+        public void AWalkerTurnsAtItsBoundAndWalksBackAnimated()
+        {
+            GameController gc = Play(0);
+            Enemy walker = gc.level.objList.OfType<Enemy>().Single(e => e.MoveType && e.MovementHorizontal);
+            Run(gc, 120);
+            Assert.True(walker.FacingRight && walker.LinearVelocity.X > 0.9f, "turned at the left bound");
+            float frame = Get<float>(walker, "animFrame");
+            Run(gc, 5);
+            Assert.NotEqual(frame, Get<float>(walker, "animFrame"));
+            Assert.Equal(walker.TURN_COOLDOWN, walker.turnCooldown);
         }
 
         [Fact]
@@ -431,6 +453,15 @@ namespace ShortCircuit.Tests
             Press(gc, on => input.UsingChip = on);
             Run(gc, 40);
             Assert.True(p.Position.X > 21.3f);
+
+            // Below the last row, or past either side, the ghost and the dash's headroom test
+            // stay inside the tile grid.
+            Put(gc, 50, 26f);
+            gc.getTeleportLocation(gc.level, p);
+            Put(gc, 100.5f);
+            Assert.True(gc.ObjectAbove(gc.level, p));
+            Put(gc, -2.4f);
+            Assert.True(gc.ObjectAbove(gc.level, p));
         }
 
         // ---- Across screens (S7, S8) through GameEngine, keys through its InputController.

@@ -718,7 +718,7 @@ namespace ShortCircuit.Controllers
         public bool ObjectAbove(LevelModel level, Player player) //does a space above the player exist
         {
             Point pos = level.FloatToTile(ConvertUnits.ToDisplayUnits(player.Position));
-            if ((pos.Y - 1 > 0 && pos.Y - 1 < level.numTilesY && level.gridPlatform[pos.X, pos.Y - 1] != true))
+            if ((pos.X >= 0 && pos.X <= level.numTilesX && pos.Y - 1 > 0 && pos.Y - 1 < level.numTilesY && level.gridPlatform[pos.X, pos.Y - 1] != true))
             {
                 return false;
             }
@@ -762,6 +762,7 @@ namespace ShortCircuit.Controllers
             }
             avatar.ActivatePhysics(world);
             sensorFixtures = new HashSet<Fixture>();
+            topSensorFixtures = new HashSet<Fixture>();
             this.world.ContactManager.BeginContact += new BeginContactDelegate(this.ContactStarted);
             this.world.ContactManager.EndContact += new EndContactDelegate(this.ContactEnded);
         }
@@ -809,6 +810,7 @@ namespace ShortCircuit.Controllers
                 }
               
                 sensorFixtures = new HashSet<Fixture>();
+                topSensorFixtures = new HashSet<Fixture>();
                 this.world.ContactManager.BeginContact += new BeginContactDelegate(this.ContactStarted);
                 this.world.ContactManager.EndContact += new EndContactDelegate(this.ContactEnded);
             }
@@ -863,7 +865,7 @@ namespace ShortCircuit.Controllers
             int distance = teleportDistanceInTiles;
             bool disNotFound = false;
             bool checkDis = false;
-            if (playerPos.X >= 0 && playerPos.Y >= 0)
+            if (playerPos.X >= 0 && playerPos.Y >= 0 && playerPos.Y <= level.numTilesY)
             {
                 while (!disNotFound && distance > 0)
                 {

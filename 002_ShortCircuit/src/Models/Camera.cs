@@ -63,6 +63,9 @@ namespace ShortCircuit.Models
             _worldWidth = (int)ConvertUnits.ToSimUnits(worldWidth);
             _worldHeight = (int)ConvertUnits.ToSimUnits(worldHeight+200);
 
+            // e.g. 1280 pixels wide at scale 90 gives Origin.X of about 7.11 world units.
+            Origin = _screenCenter / Scale;
+
             // Row-vector order: move Position to the origin, rotate, shift by Origin, then scale.
             // Position ends up at screen center because Origin*Scale is half the viewport.
             Transform =
@@ -77,9 +80,6 @@ namespace ShortCircuit.Models
                 Matrix.CreateTranslation(Origin.X, Origin.Y, 0) *
 
                 Matrix.CreateScale(new Vector3(Scale, Scale, 1));
-
-            // e.g. 1280 pixels wide at scale 90 gives Origin.X of about 7.11 world units.
-            Origin = _screenCenter / Scale;
         }
 
         public Vector2 Position

@@ -222,6 +222,7 @@ namespace ShortCircuit.Models
 
 		public LevelModel(LevelModel level, ContentManager content)
 		{
+            death = content.Load<Texture2D>("images\\DIE");
 			exitBackgroundTex = content.Load<Texture2D>("images\\EXITANIM");
 			startBackgroundTex = content.Load<Texture2D>("images\\ENTRANIM");
 			backgroundTex = content.Load<Texture2D>("images\\background");
@@ -267,13 +268,14 @@ namespace ShortCircuit.Models
 			numTilesX = level.numTilesX;
 			numTilesY = level.numTilesY;
 			tileSizeX = level.tileSizeX;
-            tileSizeY = level.tileSizeX;
+            tileSizeY = level.tileSizeY;
 
 			exit = level.exit;
 			GRAVITY = level.GRAVITY;
 			DEFAULT_SCALE = level.DEFAULT_SCALE;
 			scale = level.scale;
 
+			player = level.player;
 			objList = RecreateObjList(level.objList);
 			platformList = level.platformList;
 			hazardList = level.hazardList;
@@ -281,6 +283,27 @@ namespace ShortCircuit.Models
 
 			gridPlatform = level.gridPlatform;
 			polygonsPlatform = level.polygonsPlatform;
+			imgList = level.imgList;
+			textList = level.textList;
+			sampleObstacle2 = level.sampleObstacle2;
+			pos = level.pos;
+			orig = level.orig;
+			scaleBackground = level.scaleBackground;
+
+			soundTeleport = level.soundTeleport;
+			soundSlide = level.soundSlide;
+			soundBoost = level.soundBoost;
+			soundShoot = level.soundShoot;
+			soundDie = level.soundDie;
+			soundLevelWin = level.soundLevelWin;
+			soundLevelWin2 = level.soundLevelWin2;
+			soundChipPickup = level.soundChipPickup;
+			soundJump = level.soundJump;
+			soundBoxBreak = level.soundBoxBreak;
+			soundEnemyDie = level.soundEnemyDie;
+			soundEnemyDie2 = level.soundEnemyDie2;
+			soundEnemyDie3 = level.soundEnemyDie3;
+			soundCheckpoint = level.soundCheckpoint;
 		}
 
 		public void playSound(int index, float volume)
@@ -388,7 +411,7 @@ namespace ShortCircuit.Models
                     Vector2 pos = new Vector2(p.Position.X, p.Position.Y);
 
                     Player ply = new Player(death, playerTex, walk, teleport, boostStraight, boostMoving, slide, shoot, puff, pos,
-						ConvertUnits.ToSimUnits(new Vector2(25, 40)));
+						ConvertUnits.ToSimUnits(new Vector2(20, 32)));
 					ply.ActivatePhysics(world);
 					newObjList.AddLast(ply);
 					player = ply;
@@ -508,7 +531,7 @@ namespace ShortCircuit.Models
 
 			Vector2 pos = ConvertUnits.ToSimUnits(TileToFloat(new Point(x,y)));
 
-			textList.Add(new Text(text, ConvertUnits.ToSimUnits(flSize), font, col, pos.X, pos.Y));
+			textList.Add(new Text(text, flSize, font, col, pos.X, pos.Y));
 		}
 
 		public void AddCameraAdjust(int x, int y, float zoom, float w, float h, float hOff, float vOff)
@@ -780,6 +803,17 @@ namespace ShortCircuit.Models
 		{
 			numTilesX = tile.X;
 			numTilesY = tile.Y;
+
+			// The tile arrays are made for 100 by 100 tiles; a larger level gets larger ones.
+			if (numTilesX >= gridPlatform.GetLength(0) || numTilesY >= gridPlatform.GetLength(1))
+			{
+				int sizeX = Math.Max(numTilesX + 1, gridPlatform.GetLength(0));
+				int sizeY = Math.Max(numTilesY + 1, gridPlatform.GetLength(1));
+				edgesPlatform = new bool[sizeX, sizeY, 2];
+				edgesPlatformCopy = new bool[sizeX, sizeY, 2];
+				gridPlatform = new bool[sizeX, sizeY];
+				gridBreakable = new bool[sizeX, sizeY];
+			}
 
 			if (WIDTH < numTilesX * tileSizeX)
 				WIDTH = numTilesX * tileSizeX;

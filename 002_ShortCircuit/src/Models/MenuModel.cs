@@ -322,17 +322,15 @@ namespace ShortCircuit.Models
         public void PlaySound(int index, float volume)
         {
             // Index 1 plays the hover sound at 40 percent of the instance volume and index 2 the
-            // click. Any other value plays nothing. A new instance per call lets sounds overlap.
+            // click. Any other value plays nothing. Each call plays a pooled instance, so sounds
+            // overlap and finished ones are reused.
             if (index == 1)
             {
-                var soundInstance = this.soundBlop.CreateInstance();
-                soundInstance.Volume = 0.4f * soundInstance.Volume;
-                soundInstance.Play();
+                this.soundBlop.Play(0.4f, 0f, 0f);
             }
             else if (index == 2)
             {
-                var soundInstance = this.soundClick.CreateInstance();
-                soundInstance.Play();
+                this.soundClick.Play();
             }
         }
 

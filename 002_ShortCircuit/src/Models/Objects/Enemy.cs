@@ -270,7 +270,8 @@ namespace ShortCircuit.Models.Objects
                         // The first slow update (|vx| <= 0.15) only marks blocked. Later slow
                         // updates spend turnCooldown, and then the direction flips. A stuck walker
                         // therefore turns after 1 + TURN_COOLDOWN slow updates. This shares
-                        // turnCooldown with the bound turns below.
+                        // turnCooldown with the bound turns below. A walker that is up to speed
+                        // again is neither blocked nor stopped and has its full cooldown back.
                         if (Math.Abs(velocity.X) <= 0.15f && !blocked) 
                             blocked = true;
                         else if (Math.Abs(velocity.X) <= 0.15f && blocked && turnCooldown > 0)
@@ -289,6 +290,12 @@ namespace ShortCircuit.Models.Objects
                             blocked = false;
                             stopped = false;
                         }   
+                        else if (Math.Abs(velocity.X) > 0.15f)
+                        {
+                            turnCooldown = TURN_COOLDOWN;
+                            blocked = false;
+                            stopped = false;
+                        }
                     }
 
                     if (facingRight == true)

@@ -353,7 +353,7 @@ namespace ShortCircuit.Models.Objects
             restart = false;
         }
 
-        public Player(Player p) : this(p.dying, p.floating, p.walking, p.jumping, p.boostingStraight, p.boostingMoving, p.sliding, p.shooting, p.turnPuff, new Vector2(p.position.X, p.position.Y), p.Dimension)
+        public Player(Player p) : this(p.dying, p.floating, p.walking, p.teleporting, p.boostingStraight, p.boostingMoving, p.sliding, p.shooting, p.turnPuff, new Vector2(p.position.X, p.position.Y), p.Dimension)
         {
         }
 
@@ -408,7 +408,7 @@ namespace ShortCircuit.Models.Objects
             else
             {
                 animFrameDeath += ANIMATION_SPEED * 2.7f;
-                if (animFrame >= NUM_ANIM_FRAMES * 0.475f)
+                if (animFrameDeath >= NUM_ANIM_FRAMES * 0.475f)
                 {
                     restart = true;
                 }
