@@ -153,13 +153,13 @@ namespace Prototyping
         /// <summary>
         /// Draws in plain screen space, without the camera view matrix.
         /// </summary>
-        public void DrawRotation(SpriteBatch spriteBach)
+        public void DrawRotation(SpriteBatch spriteBatch)
         {
             if (texture != null)
             {
-                spriteBach.Begin();
-                spriteBach.Draw(texture, position, sourceRectangle, color, rotation, origin, scale, SpriteEffects.None, layer);
-                spriteBach.End();
+                spriteBatch.Begin();
+                spriteBatch.Draw(texture, position, sourceRectangle, color, rotation, origin, scale, SpriteEffects.None, layer);
+                spriteBatch.End();
             }
             else
             {
@@ -186,13 +186,13 @@ namespace Prototyping
         /// <summary>
         /// Stretches the texture into the rectangle, ignoring rotation and scale.
         /// </summary>
-        public void Draw(SpriteBatch spriteBach)
+        public void Draw(SpriteBatch spriteBatch)
         {
             if (texture != null)
             {
-                spriteBach.Begin();
-                spriteBach.Draw(texture, rectangle, color);
-                spriteBach.End();
+                spriteBatch.Begin();
+                spriteBatch.Draw(texture, rectangle, color);
+                spriteBatch.End();
             }
             else
             {
