@@ -82,14 +82,14 @@ namespace Prototyping
                 }
             }
         }
-        public void DrawBackround(SpriteBatch spriteBach)
+        public void DrawBackground(SpriteBatch spriteBatch)
         {
             for(int i = 0; i < 8; i++)
                       {
             // Each tile gets its own Begin and End. setTextures must have been called first.
-            spriteBach.Begin();
-            spriteBach.Draw(background[i].texture, background[i].rectangle, background[i].color);
-            spriteBach.End();
+            spriteBatch.Begin();
+            spriteBatch.Draw(background[i].texture, background[i].rectangle, background[i].color);
+            spriteBatch.End();
             }
         }
     }

@@ -281,7 +281,7 @@ namespace Prototyping
 
 
             //BackGrounds
-            pB.DrawBackround(spriteBatch);
+            pB.DrawBackground(spriteBatch);
 
             // Uses the camera view so the ship follows camera movement while the background and
             // cursor stay in screen space.
