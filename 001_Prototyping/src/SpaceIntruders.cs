@@ -316,8 +316,8 @@ namespace Prototyping
             spriteBatch.DrawString(font, "Texture W: " + player.texture.Width / 2 + " Texture H: " + player.texture.Height / 2 + " Centroid W: " + player.trueOrigin.X + " Centroid H: " + player.trueOrigin.Y, new Vector2(30, 10), Color.Green);   
 
             //Drawing Debug Info of Physics Simulation
-            var dxProj = Matrix.CreateOrthographicOffCenter(0f, ((float)graphics.GraphicsDevice.Viewport.Width) / displayToSimRatio,
-                ((float)graphics.GraphicsDevice.Viewport.Height) / displayToSimRatio, 0f, 0f, 1f);
+            var dxProj = Matrix.CreateOrthographicOffCenter(0f, graphics.GraphicsDevice.Viewport.Width / displayToSimRatio,
+                graphics.GraphicsDevice.Viewport.Height / displayToSimRatio, 0f, 0f, 1f);
             // Same camera translation as updateCamera, divided into meters to match the
             // projection.
             var dxView = Matrix.CreateTranslation(new Vector3(cameraPosition / displayToSimRatio - screenCenter / displayToSimRatio, 0)) * Matrix.CreateTranslation(new Vector3(screenCenter / displayToSimRatio, 0));
