@@ -70,7 +70,7 @@ namespace Prototyping
             if (gBody != null) world.RemoveBody(gBody);
             gBody = BodyFactory.CreateBody(world, position, 0.0f);
             gBody.BodyType = BodyType.Dynamic;
-            List<Fixture> fixtures = FixtureFactory.AttachCompoundPolygon(partition, 1, gBody, null);
+            FixtureFactory.AttachCompoundPolygon(partition, 1, gBody, null);
             // Continuous collision keeps fast bullets from passing through thin shapes between
             // steps.
             gBody.IsBullet = true;

@@ -112,7 +112,7 @@ namespace Prototyping
                 position = ConvertUnits.ToSimUnits(SpaceIntruders.CscreenW / 2f, SpaceIntruders.CscreenH / 2f);
                 gBody = BodyFactory.CreateBody(world, position, 0.0f);
                 gBody.BodyType = BodyType.Dynamic;
-                List<Fixture> fixtures = FixtureFactory.AttachCompoundPolygon(partition, 1, gBody, null);
+                FixtureFactory.AttachCompoundPolygon(partition, 1, gBody, null);
                 gBody.Restitution = this.restitution;
                 gBody.Friction = this.friction;
                 gBody.AngularDamping = this.angularDamping;
