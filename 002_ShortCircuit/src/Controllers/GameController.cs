@@ -55,11 +55,11 @@ namespace ShortCircuit.Controllers
         private bool checkpointSet;
         public bool stillHoldingUp;
         public bool mute;
-        private Physics.Platform.Form1 o;
+        private Physics.Platform.Form1 form;
         public Physics.Platform.Form1 form1
         {
-            get { return this.o; }
-            set { this.o = value; }
+            get { return this.form; }
+            set { this.form = value; }
         }
         public GameController(Game game, ContentManager manager, string levelNum)
         {
@@ -860,35 +860,35 @@ namespace ShortCircuit.Controllers
         //Checks how far player can go and if there is any obstacles between the current position and the position after teleporting
         public Vector2 getTeleportLocation(LevelModel level, Player player)
         {
-            int isLeft = player.FacingRight ? 1 : -1; //1 if right, -1 if left
+            int direction = player.FacingRight ? 1 : -1; //1 if right, -1 if left
             Point playerPos = level.FloatToTile(ConvertUnits.ToDisplayUnits(player.Position));
             int distance = teleportDistanceInTiles;
-            bool disNotFound = false;
-            bool checkDis = false;
+            bool distanceFound = false;
+            bool distanceShortened = false;
             if (playerPos.X >= 0 && playerPos.Y >= 0 && playerPos.Y <= level.numTilesY)
             {
-                while (!disNotFound && distance > 0)
+                while (!distanceFound && distance > 0)
                 {
-                    if (playerPos.X + (isLeft * distance) > 0
-                        && playerPos.X + (isLeft * distance) < level.numTilesX
-                        && level.gridPlatform[playerPos.X + (isLeft * distance), playerPos.Y] != true
-                        && level.gridBreakable[playerPos.X + (isLeft * distance), playerPos.Y] != true)
+                    if (playerPos.X + (direction * distance) > 0
+                        && playerPos.X + (direction * distance) < level.numTilesX
+                        && level.gridPlatform[playerPos.X + (direction * distance), playerPos.Y] != true
+                        && level.gridBreakable[playerPos.X + (direction * distance), playerPos.Y] != true)
                     {
-                        disNotFound = true;
+                        distanceFound = true;
                     }
                     else
                     {
                         distance--;
-                        checkDis = true;
+                        distanceShortened = true;
                     }
                 }
             }
             float dis = ConvertUnits.ToSimUnits(distance * level.tileSizeX);
 
             float x;
-            if (checkDis)
+            if (distanceShortened)
             {
-                if (isLeft == 1)
+                if (direction == 1)
                 {
                     x = ConvertUnits.ToSimUnits(level.TileToFloat(playerPos).X + 15);
                 }
@@ -902,7 +902,7 @@ namespace ShortCircuit.Controllers
                 x = player.Position.X;
             }
             
-            return new Vector2(x + (isLeft * dis),
+            return new Vector2(x + (direction * dis),
                                 player.Position.Y);
         }
     }
