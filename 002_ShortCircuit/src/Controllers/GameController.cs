@@ -86,8 +86,7 @@ namespace ShortCircuit.Controllers
             teleportDistance = avatar.teleportDistance;
             teleportDistanceInTiles = 4;
 
-            float cameraScale = 1f;
-            this.camera = new Camera(game, avatar.Position, cameraScale, level.WIDTH, level.HEIGHT); //initializes camera based on center of player position
+            this.camera = new Camera(game, avatar.Position, 1f, level.WIDTH, level.HEIGHT); //initializes camera based on center of player position
             this.checkpointZoom = this.camera.Scale;
             this.level.world = this.world;
 
@@ -169,16 +168,14 @@ namespace ShortCircuit.Controllers
                 this.avatar.IsGrounded = true;
                 avatar.jumpAnim = false;
                 avatar.animFrameJump = 0f;
-                Fixture sensorFixture = this.avatar == b0.UserData ? contact.FixtureB : contact.FixtureA;
-                this.sensorFixtures.Add(sensorFixture);
+                this.sensorFixtures.Add(this.avatar == b0.UserData ? contact.FixtureB : contact.FixtureA);
             }
             
             if ((this.avatar.TopSensorName.Equals(f1) && (this.avatar != b0.UserData))
                 || (this.avatar.TopSensorName.Equals(f0) && (this.avatar != b1.UserData)))
             {
                 avatar.isTouchingTop = true;
-                Fixture sensorFixture = this.avatar == b0.UserData ? contact.FixtureB : contact.FixtureA;
-                this.topSensorFixtures.Add(sensorFixture);
+                this.topSensorFixtures.Add(this.avatar == b0.UserData ? contact.FixtureB : contact.FixtureA);
             }
             //If player touches an enemy, game over
             if (b1.UserData is Player && b0.UserData is Enemy)
@@ -397,7 +394,7 @@ namespace ShortCircuit.Controllers
                 SensorObject o = b0.UserData as SensorObject;
                 o.checkpointReached = true;
                 checkpointSet = true;
-                checkpointPos = new Vector2(o.Position.X + 0, avatar.Position.Y);
+                checkpointPos = new Vector2(o.Position.X, avatar.Position.Y);
                 checkpointZoom = camera._targetScale;
             }
             else if (b1.UserData == this.avatar && (b0.UserData is SensorObject)
@@ -460,7 +457,7 @@ namespace ShortCircuit.Controllers
             {
                 SensorObject o = b1.UserData as SensorObject;
                 o.checkpointReached = true;
-                checkpointPos = new Vector2(o.Position.X + 0, avatar.Position.Y);
+                checkpointPos = new Vector2(o.Position.X, avatar.Position.Y);
                 checkpointSet = true;
                 checkpointZoom = camera._targetScale;
             }
