@@ -168,21 +168,21 @@ namespace ShortCircuit.Models
 
             // Zoom moves 2 units per call, whatever dt is, and stops within ±2 of the target so it
             // never oscillates around it.
-            if (Scale < _targetScale - 2 || Scale > _targetScale + 2)
+            if (Scale < _targetScale - ZOOMSPEED || Scale > _targetScale + ZOOMSPEED)
                 if (Scale < _targetScale)
-                    Scale += 2;
+                    Scale += ZOOMSPEED;
                 else if (Scale > _targetScale)
-                    Scale -= 2;
+                    Scale -= ZOOMSPEED;
             // Must follow the scale change, because the limits below depend on the new scale.
             Origin = _screenCenter / Scale;
 
             // ------------------ coordinate limits
 
-            float LimitBottomLeftX = ((float)_viewportWidth * 0.5f) / Scale;
-            float LimitTopRightX = _worldWidth - ((float)_viewportWidth * 0.5f) / Scale;
+            float LimitBottomLeftX = (_viewportWidth * 0.5f) / Scale;
+            float LimitTopRightX = _worldWidth - (_viewportWidth * 0.5f) / Scale;
 
-            float LimitTopLeftY = _worldHeight - ((float)_viewportHeight * 0.5f) / Scale;
-            float LimitBottomRightY = ((float)_viewportHeight * 0.5f) / Scale;
+            float LimitTopLeftY = _worldHeight - (_viewportHeight * 0.5f) / Scale;
+            float LimitBottomRightY = (_viewportHeight * 0.5f) / Scale;
 
             if (_position.X < LimitBottomLeftX)
             {
