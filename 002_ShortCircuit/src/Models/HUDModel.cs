@@ -225,7 +225,7 @@ namespace ShortCircuit.Models
         public void Draw(LevelView canvas)
         {
             // Stretches the bar texture to 9 by 1.5 world units, whatever its pixel size.
-            float x = 9f / texture.Width;
+            float x = QUEUE_WIDTH / texture.Width;
             float y = HUDModel.QUEUE_HEIGHT / texture.Height;
             canvas.DrawHUD2(texture, Color.White, new Vector2(x, y), 0f);
 
