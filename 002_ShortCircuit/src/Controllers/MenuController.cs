@@ -39,15 +39,15 @@ namespace ShortCircuit.Controllers
             string[] levelFiles = Directory.GetFiles(levelPath);
             string[] levelNames = new string[levelFiles.Length];
             int count = 0;
-            foreach (string level in levelFiles)
+            foreach (string levelFile in levelFiles)
             {
                 // Takes the text between "level" and the character before "xml". For example,
                 // "level12.xml" gives begin after "level" and length 3 ("12."), and minus 1 gives
                 // "12". A file name without "level" or "xml" makes Substring throw.
-                beginIndex = level.IndexOf("level") + 5;
-                length = level.IndexOf("xml") - beginIndex;
+                beginIndex = levelFile.IndexOf("level") + 5;
+                length = levelFile.IndexOf("xml") - beginIndex;
 
-                levelNames[count] = (level.Substring(beginIndex, length - 1));
+                levelNames[count] = levelFile.Substring(beginIndex, length - 1);
                 count++;
             }
             
