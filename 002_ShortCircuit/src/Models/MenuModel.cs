@@ -110,7 +110,7 @@ namespace ShortCircuit.Models
         private bool spacebarPressed;
 
         private int highlighted;
-        private int highlighted1;
+        private int highlightedWorld;
         public static int memNum = -1;
 
         public bool sound;
@@ -118,8 +118,8 @@ namespace ShortCircuit.Models
         
 
         private bool blip;
-        private bool blip2;
-        private bool blip3;
+        private bool blipSound;
+        private bool blipSoundeffect;
 
         private bool[] blipWorld;
         public bool[] blipLevels;
@@ -163,8 +163,8 @@ namespace ShortCircuit.Models
         private Texture2D tokenTex;
         bool displayToken;
         private SensorObject token;
-        private int xIm;
-        private int yIm;
+        private int imageRow;
+        private int imageCol;
         private Vector2 tokenStartPos;
         private Vector2 tokenStartScale;
         private Texture2D memBackgroundTex;
@@ -180,8 +180,8 @@ namespace ShortCircuit.Models
         private bool showCredits;
         private Rectangle closeRect;
         private Texture2D closeTex;
-        private bool blip4;
-        private bool blip5;
+        private bool blipAbout;
+        private bool blipClose;
         
 		/// <summary>
 		/// Loads every menu asset up front, and a missing asset throws from Load. levelsCompleted,
@@ -291,10 +291,10 @@ namespace ShortCircuit.Models
             soundeffect = true;
             sound = true;
             blip = true;
-            blip2 = true;
-            blip3 = true;
-            blip4 = true;
-            blip5 = true;
+            blipSound = true;
+            blipSoundeffect = true;
+            blipAbout = true;
+            blipClose = true;
             soundTex = musicOnTex;
             soundeffectTex = soundOnTex;
             // One hover flag per sector, indexed like worldRects; the array has one entry more
@@ -372,23 +372,23 @@ namespace ShortCircuit.Models
             if (memoriesCounter < this.rows * this.cols)
             {
                 Random rand = new Random();
-                xIm = rand.Next(0,this.rows);
-                yIm = rand.Next(0,this.cols);
+                imageRow = rand.Next(0,this.rows);
+                imageCol = rand.Next(0,this.cols);
                 // Retries until it hits a hidden tile, which ends only while some tile is still
                 // hidden. The guard above relies on memoriesCounter never being below the number
                 // of visible tiles.
-                while (this.images[xIm,yIm].visible)
+                while (this.images[imageRow,imageCol].visible)
                 {
-                    xIm = rand.Next(0,this.rows);
-                    yIm = rand.Next(0,this.cols);
+                    imageRow = rand.Next(0,this.rows);
+                    imageCol = rand.Next(0,this.cols);
                 }
                 
                 token.position = tokenStartPos;
                 token.scale = tokenStartScale;
                 displayToken = true;
-                // xIm is the row and yIm the column, over a 900 by 650 area. Column 1 gives x =
-                // (900 + 440) / 4 = 335 and row 2 gives y = (1300 + 305) / 3 = 535.
-                token.destination = new Vector2((yIm * 900.0f + 440.0f) / this.cols, (float)(xIm * 650 + 305) / (float)this.rows);
+                // The tile centre over a 900 by 650 area. Column 1 gives x = (900 + 440) / 4 = 335
+                // and row 2 gives y = (1300 + 305) / 3 = 535.
+                token.destination = new Vector2((imageCol * 900.0f + 440.0f) / this.cols, (float)(imageRow * 650 + 305) / (float)this.rows);
                 token.ScaleDestination = new Vector2((30.0f/1000.0f), 0.3f);
                 
                 memoriesCounter += 1;
@@ -440,7 +440,7 @@ namespace ShortCircuit.Models
                     else
                     {
                         //mouse over but not clicked
-                        if (blip2) { PlaySound(1, 1); blip2 = false; }
+                        if (blipSound) { PlaySound(1, 1); blipSound = false; }
                         // Enlarged while hovered and reset to 35 by 50 when the pointer leaves.
                         // The rectangle keeps its corner, so it grows right and down.
                         soundRect = new Rectangle(soundRect.X, soundRect.Y, 37, 55);
@@ -449,7 +449,7 @@ namespace ShortCircuit.Models
                 else
                 {
                     //mouse is not over the button
-                    blip2 = true;
+                    blipSound = true;
                     soundRect = new Rectangle(soundRect.X, soundRect.Y, 35, 50);
                 }
 
@@ -471,14 +471,14 @@ namespace ShortCircuit.Models
                     else
                     {
                         //mouse over but not clicked
-                        if (blip3) { PlaySound(1, 1); blip3 = false; }
+                        if (blipSoundeffect) { PlaySound(1, 1); blipSoundeffect = false; }
                         soundeffectRect = new Rectangle(soundeffectRect.X, soundeffectRect.Y, 35 + 2, 50 + 5);
                     }
                 }
                 else
                 {
                     soundeffectRect = new Rectangle(soundeffectRect.X, soundeffectRect.Y, 35, 50);
-                    blip3 = true;
+                    blipSoundeffect = true;
                 }
             }
             
@@ -557,14 +557,14 @@ namespace ShortCircuit.Models
                         }
                         else
                         {
-                            if (blip4) { PlaySound(1, 1); blip4 = false; }
+                            if (blipAbout) { PlaySound(1, 1); blipAbout = false; }
                             aboutRect = new Rectangle(aboutRect.X, aboutRect.Y, 2 + 35 / 35 * 35, (54 / 54) * 55);
                         }
                     }
                     else
                     {
                         //mouse is not over the button
-                        blip4 = true;
+                        blipAbout = true;
                         this.aboutRect = new Rectangle(this.aboutRect.X, this.aboutRect.Y, 35, 50);
                     }
                 }
@@ -578,14 +578,14 @@ namespace ShortCircuit.Models
                         }
                         else
                         {
-                            if (blip5) { PlaySound(1, 1); blip5 = false; }
+                            if (blipClose) { PlaySound(1, 1); blipClose = false; }
                             this.closeRect = new Rectangle(closeRect.X, closeRect.Y, 2 + 35 / 35 * 35, (54 / 54) * 55);
                         }
                     }
                     else
                     {
                         //mouse is not over the button
-                        blip5 = true;
+                        blipClose = true;
                         this.closeRect = new Rectangle(this.closeRect.X, this.closeRect.Y, 35, 50);
                     }
                 }
@@ -614,7 +614,7 @@ namespace ShortCircuit.Models
                 // Reset every frame so Draw enlarges only the label under the pointer; -1 means
                 // none.
                 this.highlighted = -1;
-                this.highlighted1 = -1;
+                this.highlightedWorld = -1;
                 for (i = 0; i < worldRects.Count; i++)
                 {
                     if (mouseRect.Intersects(worldRects[i]))
@@ -628,7 +628,7 @@ namespace ShortCircuit.Models
                         {
                             if (blipWorld[i]) { PlaySound(1, 1); blipWorld[i] = false; }
                             worldRects[i] = new Rectangle(worldRects[i].X, worldRects[i].Y, 175, 50);
-                            highlighted1 = i;
+                            highlightedWorld = i;
                         }
                     }
                     else
@@ -789,7 +789,7 @@ namespace ShortCircuit.Models
                 }
 
                 this.highlighted = -1;
-                this.highlighted1 = -1;
+                this.highlightedWorld = -1;
                 for (i = 0; i < worldRects.Count; i++)
                 {
                     if (mouseRect.Intersects(worldRects[i]))
@@ -805,7 +805,7 @@ namespace ShortCircuit.Models
                         {
                             if (blipWorld[i]) { PlaySound(1, 1); blipWorld[i] = false; }
                             worldRects[i] = new Rectangle(worldRects[i].X, worldRects[i].Y, 175, 50);
-                            highlighted1 = i;
+                            highlightedWorld = i;
                         }
                     }
                     else
@@ -896,7 +896,7 @@ namespace ShortCircuit.Models
                 if (input.UsingChip)
                 {
                     menuState = MenuState.Transition;
-                    images[xIm, yIm].visible = true;
+                    images[imageRow, imageCol].visible = true;
                     // Marks the press as used so the Transition screen does not take it as a
                     // request to advance.
                     spacebarPressed = true;
@@ -916,7 +916,7 @@ namespace ShortCircuit.Models
                 // 525 / 21 is integer 25, so the tile shows once the token is within 25 pixels.
                 if (Vector2.Distance(token.destination, token.position) < (525 / 21))
                 {
-                    images[xIm, yIm].visible = true;
+                    images[imageRow, imageCol].visible = true;
 
                 }
             }
@@ -960,7 +960,7 @@ namespace ShortCircuit.Models
                         else
                             canvas.DrawButton(this.worldTex, this.worldRects[i]);
 
-                        if (i == highlighted1)
+                        if (i == highlightedWorld)
                             canvas.DrawText("Sector " + (i + 1) + "", Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y + 0), new Vector2(0.2805f));
                         else
                             canvas.DrawText("Sector " + (i + 1) + "", Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y + 0), new Vector2(0.27f));
@@ -1005,7 +1005,7 @@ namespace ShortCircuit.Models
                         else
                             canvas.DrawButton(this.worldTex, this.worldRects[i]);
 
-                        if (i == highlighted1)
+                        if (i == highlightedWorld)
                             canvas.DrawText("Sector " + (i + 1) + "", Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y + 0), new Vector2(0.2805f));
                         else
                             canvas.DrawText("Sector " + (i + 1) + "", Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y + 0), new Vector2(0.27f));
