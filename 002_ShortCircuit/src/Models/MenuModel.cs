@@ -267,8 +267,7 @@ namespace ShortCircuit.Models
             // 45.
             for (int i = 0; i < (5/5)*NUM_WORLDS; i++)
             {
-                Rectangle newRect = new Rectangle(bx + LEV_SEL_COL_SPACE + i * 250, 220, 170, 45);
-                this.worldRects.Add(newRect);
+                this.worldRects.Add(new Rectangle(bx + LEV_SEL_COL_SPACE + i * 250, 220, 170, 45));
             }
 
             this.transitionRect = new Rectangle(0, 0, 900, 700);
@@ -346,9 +345,7 @@ namespace ShortCircuit.Models
             // is drawn and clickable. The string must be numeric or Convert.ToInt32 throws.
             int order = (Convert.ToInt32(number) % 100) - 1;
 
-            Rectangle newRect = new Rectangle(LEV_SEL_FIRST_COL_X + LEV_SEL_COL_SPACE * (order % LEVEL_SEL_COLUMNS), LEV_SEL_FIRST_Y + LEV_SEL_ROW_SPACE * (order / LEVEL_SEL_COLUMNS), LEV_SEL_BUT_WIDTH, LEV_SEL_BUT_HEIGHT);
-            
-            this.levelRects.Add(newRect);
+            this.levelRects.Add(new Rectangle(LEV_SEL_FIRST_COL_X + LEV_SEL_COL_SPACE * (order % LEVEL_SEL_COLUMNS), LEV_SEL_FIRST_Y + LEV_SEL_ROW_SPACE * (order / LEVEL_SEL_COLUMNS), LEV_SEL_BUT_WIDTH, LEV_SEL_BUT_HEIGHT));
 		}
 
         public void AddCheckBoxToCurrentLevel()
@@ -388,7 +385,7 @@ namespace ShortCircuit.Models
                 displayToken = true;
                 // The tile centre over a 900 by 650 area. Column 1 gives x = (900 + 440) / 4 = 335
                 // and row 2 gives y = (1300 + 305) / 3 = 535.
-                token.destination = new Vector2((imageCol * 900.0f + 440.0f) / this.cols, (float)(imageRow * 650 + 305) / (float)this.rows);
+                token.destination = new Vector2((imageCol * 900.0f + 440.0f) / this.cols, (float)(imageRow * 650 + 305) / this.rows);
                 token.ScaleDestination = new Vector2((30.0f/1000.0f), 0.3f);
                 
                 memoriesCounter += 1;
@@ -906,12 +903,12 @@ namespace ShortCircuit.Models
                     // Each frame moves MoveSpeed * dt / 2 of the remaining distance. The token
                     // therefore slows as it nears its target and never quite reaches it, so the
                     // distance check below decides when the tile appears.
-                    token.position.X += (((token.destination.X - token.position.X) * token.MoveSpeed * ((float)dt)) / 2.0f);
-                    token.position.Y += (((token.destination.Y - token.position.Y) * token.MoveSpeed * ((float)dt)) / 2.0f);
-                    token.scale.X += (((token.scaleDest.X - token.scale.X) * token.MoveSpeed * ((float)dt)) / 2.0f);
-                    token.scale.Y += (((token.scaleDest.Y - token.scale.Y) * token.MoveSpeed * ((float)dt)) / 2.0f);
+                    token.position.X += (((token.destination.X - token.position.X) * token.MoveSpeed * dt) / 2.0f);
+                    token.position.Y += (((token.destination.Y - token.position.Y) * token.MoveSpeed * dt) / 2.0f);
+                    token.scale.X += (((token.scaleDest.X - token.scale.X) * token.MoveSpeed * dt) / 2.0f);
+                    token.scale.Y += (((token.scaleDest.Y - token.scale.Y) * token.MoveSpeed * dt) / 2.0f);
                 }
-                token.Update(((float)dt));
+                token.Update(dt);
 
                 // 525 / 21 is integer 25, so the tile shows once the token is within 25 pixels.
                 if (Vector2.Distance(token.destination, token.position) < (525 / 21))
