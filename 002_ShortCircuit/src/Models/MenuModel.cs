@@ -136,16 +136,15 @@ namespace ShortCircuit.Models
         private const float STR_SCALE = 0.3f;
         private const float STR_SCALE_HIGHLIGHT = 0.33f;
         /// <summary>
-        /// The leading factor is integer division and always 1, so the hover size is 206 by 73
-        /// against the standard 200 by 70.
+        /// The hover size of the menu buttons, 206 by 73 against the standard 200 by 70.
         /// </summary>
-        private const int BUTTON_HIGHLIGHT_W = (200 / 200) * 206;
-        private const int BUTTON_HIGHLIGHT_H = (50 / 50) * 73;
+        private const int BUTTON_HIGHLIGHT_W = 206;
+        private const int BUTTON_HIGHLIGHT_H = 73;
         /// <summary>
-        /// Same form as above: hovered level buttons grow from 70 by 50 to 75 by 55.
+        /// Hovered level buttons grow from 70 by 50 to 75 by 55.
         /// </summary>
-        private const int LEVEL_HIGHLIGHT_W = (70 / 70) * 75;
-        private const int LEVEL_HIGHLIGHT_H = (50 / 50) * 55;
+        private const int LEVEL_HIGHLIGHT_W = 75;
+        private const int LEVEL_HIGHLIGHT_H = 55;
         private const int NUM_WORLDS = 3;
 
         public struct imageholder{
@@ -242,16 +241,16 @@ namespace ShortCircuit.Models
 			startRect = new Rectangle((int)this.startPosition.X, (int)this.startPosition.Y, this.stdButtonW, this.stdButtonH);
             levelSelectRect = new Rectangle((int)this.levelSelectPosition.X, (int)this.levelSelectPosition.Y, this.stdButtonW, this.stdButtonH);
 			exitRect = new Rectangle((int)this.exitPosition.X, (int)this.exitPosition.Y, this.stdButtonW, this.stdButtonH);
-			resumeRect = new Rectangle(340, (5/5)*200, this.stdButtonW, this.stdButtonH);
-            mainMenuRect = new Rectangle(340, (5/5)*300, this.stdButtonW, this.stdButtonH);
-            pauseQuitRect = new Rectangle(340, (5/5)*400, this.stdButtonW, this.stdButtonH);
+			resumeRect = new Rectangle(340, 200, this.stdButtonW, this.stdButtonH);
+            mainMenuRect = new Rectangle(340, 300, this.stdButtonW, this.stdButtonH);
+            pauseQuitRect = new Rectangle(340, 400, this.stdButtonW, this.stdButtonH);
 
             this.pauseBackgroundRect = new Rectangle(0, 0, 1000, 750);
 
             bx = 0;
             by = 0;
-            this.backgroundUnderlayRect = new Rectangle(bx, (7/7)*0, 900, 700);
-			this.backButtonRect = new Rectangle(bx + 340, (7/7)*560, this.stdButtonW, this.stdButtonH);
+            this.backgroundUnderlayRect = new Rectangle(bx, 0, 900, 700);
+			this.backButtonRect = new Rectangle(bx + 340, 560, this.stdButtonW, this.stdButtonH);
 
             this.levelRects = new List<Rectangle>();
             this.levelPosX = LEV_SEL_FIRST_COL_X;
@@ -265,7 +264,7 @@ namespace ShortCircuit.Models
             worldRects = new List<Rectangle>();
             // Sector tabs sit 250 apart starting at x = 100, giving 100, 350 and 600, each 170 by
             // 45.
-            for (int i = 0; i < (5/5)*NUM_WORLDS; i++)
+            for (int i = 0; i < NUM_WORLDS; i++)
             {
                 this.worldRects.Add(new Rectangle(bx + LEV_SEL_COL_SPACE + i * 250, 220, 170, 45));
             }
@@ -555,7 +554,7 @@ namespace ShortCircuit.Models
                         else
                         {
                             if (blipAbout) { PlaySound(1, 1); blipAbout = false; }
-                            aboutRect = new Rectangle(aboutRect.X, aboutRect.Y, 2 + 35 / 35 * 35, (54 / 54) * 55);
+                            aboutRect = new Rectangle(aboutRect.X, aboutRect.Y, 37, 55);
                         }
                     }
                     else
@@ -576,7 +575,7 @@ namespace ShortCircuit.Models
                         else
                         {
                             if (blipClose) { PlaySound(1, 1); blipClose = false; }
-                            this.closeRect = new Rectangle(closeRect.X, closeRect.Y, 2 + 35 / 35 * 35, (54 / 54) * 55);
+                            this.closeRect = new Rectangle(closeRect.X, closeRect.Y, 37, 55);
                         }
                     }
                     else
@@ -910,8 +909,8 @@ namespace ShortCircuit.Models
                 }
                 token.Update(dt);
 
-                // 525 / 21 is integer 25, so the tile shows once the token is within 25 pixels.
-                if (Vector2.Distance(token.destination, token.position) < (525 / 21))
+                // The tile shows once the token is within 25 pixels.
+                if (Vector2.Distance(token.destination, token.position) < 25)
                 {
                     images[imageRow, imageCol].visible = true;
 
@@ -958,9 +957,9 @@ namespace ShortCircuit.Models
                             canvas.DrawButton(this.worldTex, this.worldRects[i]);
 
                         if (i == highlightedWorld)
-                            canvas.DrawText("Sector " + (i + 1) + "", Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y + 0), new Vector2(0.2805f));
+                            canvas.DrawText("Sector " + (i + 1), Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y), new Vector2(0.2805f));
                         else
-                            canvas.DrawText("Sector " + (i + 1) + "", Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y + 0), new Vector2(0.27f));
+                            canvas.DrawText("Sector " + (i + 1), Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y), new Vector2(0.27f));
                     }
 
                     for (i = 0; i < this.levelnums.Count; i++)
@@ -975,9 +974,9 @@ namespace ShortCircuit.Models
                             if (i < this.levelsCompleted.Length && this.levelsCompleted[i])
                                 canvas.DrawButton(checkboxTex, checkboxes[i]);
                             if (i == highlighted)
-                                canvas.DrawText(levelnums[i].Substring(1), Color.White, new Vector2(this.levelRects[i].X + 15 - 1, this.levelRects[i].Y + 3), new Vector2(STR_SCALE_HIGHLIGHT));
+                                canvas.DrawText(levelnums[i].Substring(1), Color.White, new Vector2(this.levelRects[i].X + 14, this.levelRects[i].Y + 3), new Vector2(STR_SCALE_HIGHLIGHT));
                             else
-                                canvas.DrawText(levelnums[i].Substring(1), Color.White, new Vector2(this.levelRects[i].X + 15 - 1, this.levelRects[i].Y + 3), new Vector2(STR_SCALE));
+                                canvas.DrawText(levelnums[i].Substring(1), Color.White, new Vector2(this.levelRects[i].X + 14, this.levelRects[i].Y + 3), new Vector2(STR_SCALE));
                         }
                         
                     }
@@ -1003,9 +1002,9 @@ namespace ShortCircuit.Models
                             canvas.DrawButton(this.worldTex, this.worldRects[i]);
 
                         if (i == highlightedWorld)
-                            canvas.DrawText("Sector " + (i + 1) + "", Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y + 0), new Vector2(0.2805f));
+                            canvas.DrawText("Sector " + (i + 1), Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y), new Vector2(0.2805f));
                         else
-                            canvas.DrawText("Sector " + (i + 1) + "", Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y + 0), new Vector2(0.27f));
+                            canvas.DrawText("Sector " + (i + 1), Color.White, new Vector2(this.worldRects[i].X + 10, this.worldRects[i].Y), new Vector2(0.27f));
                     }
 
                     for (i = 0; i < this.levelnums.Count; i++)
@@ -1020,9 +1019,9 @@ namespace ShortCircuit.Models
                             if (i < this.levelsCompleted.Length && this.levelsCompleted[i])
                                 canvas.DrawButton(checkboxTex, checkboxes[i]);
                             if (i == highlighted)
-                                canvas.DrawText(levelnums[i].Substring(1), Color.White, new Vector2(this.levelRects[i].X + 15 - 1, this.levelRects[i].Y + 3), new Vector2(STR_SCALE_HIGHLIGHT));
+                                canvas.DrawText(levelnums[i].Substring(1), Color.White, new Vector2(this.levelRects[i].X + 14, this.levelRects[i].Y + 3), new Vector2(STR_SCALE_HIGHLIGHT));
                             else
-                                canvas.DrawText(levelnums[i].Substring(1), Color.White, new Vector2(this.levelRects[i].X + 15 - 1, this.levelRects[i].Y + 3), new Vector2(STR_SCALE));
+                                canvas.DrawText(levelnums[i].Substring(1), Color.White, new Vector2(this.levelRects[i].X + 14, this.levelRects[i].Y + 3), new Vector2(STR_SCALE));
                         }
                     }
                     canvas.DrawButton(this.soundTex, this.soundRect);
@@ -1055,7 +1054,7 @@ namespace ShortCircuit.Models
                                 // The bottom row starts one pixel higher and is one pixel taller:
                                 // y = 2 * 630 / 3 - 1 + 10 = 429, height 211. Other rows are 210
                                 // high. Columns are 220 wide at x = j * 220 + 10.
-                                if(i == (2)){
+                                if(i == 2){
                                     canvas.DrawButton(images[i, j].image, new Rectangle((j * 880 / cols + 10),((i * 630 / rows - 1) + 10),(880/cols),(630/rows+1)));
                                 
                                 }else{
