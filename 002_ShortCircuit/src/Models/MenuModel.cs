@@ -297,7 +297,7 @@ namespace ShortCircuit.Models
             soundeffectTex = soundOnTex;
             // One hover flag per sector, indexed like worldRects; the array has one entry more
             // than the three sectors.
-            blipWorld = new bool[3 + 1];
+            blipWorld = new bool[NUM_WORLDS + 1];
             for (int i = 0; i < blipWorld.Length; i++) blipWorld[i] = true;
             images = new imageholder[rows,cols];
             int count = 0;
@@ -855,7 +855,7 @@ namespace ShortCircuit.Models
                         this.levelRects[i] = new Rectangle(this.levelRects[i].X - n, this.levelRects[i].Y, this.levelRects[i].Width, this.levelRects[i].Height);
                     }
 
-                    for (i = 0; i < 3; i++)
+                    for (i = 0; i < NUM_WORLDS; i++)
                     {
                         this.worldRects[i] = new Rectangle(this.worldRects[i].X - n, this.worldRects[i].Y, this.worldRects[i].Width, this.worldRects[i].Height);
                     }
@@ -950,7 +950,7 @@ namespace ShortCircuit.Models
                 case MenuState.LevelSelect:
                     canvas.DrawButton(this.backgroundUnderlay, this.backgroundUnderlayRect);
                     canvas.DrawButton(this.backButtonTex, this.backButtonRect);
-                    for(i = 0; i < 3; i ++){
+                    for(i = 0; i < NUM_WORLDS; i ++){
                         if (i+1 == worldNum)
                             canvas.DrawButton(this.sectorSelectedTex, this.worldRects[i]);
                         else
@@ -995,7 +995,7 @@ namespace ShortCircuit.Models
                     canvas.DrawButton(this.levelCompleteTex, this.levelCompleteRect);
                     canvas.DrawButton(this.backButtonTex, this.backButtonRect);
 
-                    for(i = 0; i < 3; i ++){
+                    for(i = 0; i < NUM_WORLDS; i ++){
                         if (i+1 == worldNum)
                             canvas.DrawButton(this.sectorSelectedTex, this.worldRects[i]);
                         else
