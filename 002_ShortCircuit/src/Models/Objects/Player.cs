@@ -34,7 +34,7 @@ namespace ShortCircuit.Models.Objects
         public static float PLAYER_BOOST_INTERVAL = 0.36f; //Duration of Player's boost velocity effect
         public static float PLAYER_SLIDE_IMPULSE = 2f; //Impulse on first interval of the Slide move
         public static float PLAYER_SLIDE_DAMPING_FORCE = 0.1f; //Force decay on player velocity throughout slide
-        public static float Player_SLIDE_FORCE = 60f;
+        public static float PLAYER_SLIDE_FORCE = 60f;
         public static float PLAYER_SLIDE_INTERVAL = 0.36f; //Duration of Player Slide
 
         public float boostStartTime = -1f;
@@ -239,11 +239,11 @@ namespace ShortCircuit.Models.Objects
         {
             if (facingRight)
             {
-                body.ApplyForce(new Vector2(Player_SLIDE_FORCE, 0));
+                body.ApplyForce(new Vector2(PLAYER_SLIDE_FORCE, 0));
             }
             else
             {
-                body.ApplyForce(new Vector2(-Player_SLIDE_FORCE, 0));
+                body.ApplyForce(new Vector2(-PLAYER_SLIDE_FORCE, 0));
             }
 
             if (slideStartTime == -1f)
