@@ -148,7 +148,7 @@ namespace ShortCircuit.Models.Objects
             }
         }
 
-        public Vector2 MiddleLeft
+        public Vector2 BottomRight
         {
             get { return new Vector2(Position.X + Width / 2, Position.Y + Height / 2); }
         }
