@@ -1,8 +1,3 @@
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
-using ShortCircuit.Views;
-
 namespace ShortCircuit.Models.Objects
 {
     /// <summary>
