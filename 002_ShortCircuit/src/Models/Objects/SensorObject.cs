@@ -260,7 +260,7 @@ namespace ShortCircuit.Models.Objects
             else if (type == SensorType.EXIT && exitReached){
                 // hasWon is set only after the exit strip runs past its last frame, and it stays
                 // set.
-                if(animFrame <= (float)NUM_ANIM_FRAMES-1)
+                if(animFrame <= NUM_ANIM_FRAMES - 1)
                     animFrame+=ANIMATION_SPEED;
                 else
                 {
@@ -269,7 +269,7 @@ namespace ShortCircuit.Models.Objects
             }
             else if (type == SensorType.ENTRY && !startBo)
             {
-                if (animFrame <= (float)NUM_ANIM_FRAMES - 1)
+                if (animFrame <= NUM_ANIM_FRAMES - 1)
                     animFrame += ANIMATION_SPEED;
                 else
                 {
@@ -281,11 +281,11 @@ namespace ShortCircuit.Models.Objects
                 // SNAPSHOT swings between about frame 1 and frame 10 at 0.156 per update, flipping
                 // multiplier at each end. Each flip takes an update of its own with no frame
                 // change.
-                if (animFrame <= (float)NUM_ANIM_FRAMES - 2 && multiplier == 1)
+                if (animFrame <= NUM_ANIM_FRAMES - 2 && multiplier == 1)
                 {
                     animFrame += 0.156f;
                 }
-                else if (animFrame > (float)NUM_ANIM_FRAMES - 2 && multiplier == 1)
+                else if (animFrame > NUM_ANIM_FRAMES - 2 && multiplier == 1)
                 {
                     multiplier = -1;
                 }
