@@ -223,7 +223,7 @@ namespace ShortCircuit.Models.Objects
                 {
                     // A positive overshoot is clamped to MAX_CHIP_V and a negative one to -0.001.
                     // Reversing chipA then starts the swing back.
-                    chipV = chipV < MAX_CHIP_V? -0.001f : MAX_CHIP_V;
+                    chipV = chipV < MAX_CHIP_V? -MAX_CHIP_V : MAX_CHIP_V;
                     chipA *= -1f;
                 }
             }
@@ -233,7 +233,7 @@ namespace ShortCircuit.Models.Objects
                 chipV += chipA;
                 if (Math.Abs(chipV) > MAX_CHIP_V)
                 {
-                    chipV = chipV < MAX_CHIP_V ? -0.001f : MAX_CHIP_V;
+                    chipV = chipV < MAX_CHIP_V ? -MAX_CHIP_V : MAX_CHIP_V;
                     chipA *= -1f;
                 }
 
