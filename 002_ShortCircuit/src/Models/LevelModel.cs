@@ -329,7 +329,7 @@ namespace ShortCircuit.Models
 			else if (index == 3) // boost sound
 			{
 				SoundEffectInstance instance = soundBoost.CreateInstance();
-				instance.Volume = volume * (float)(0.65);
+				instance.Volume = volume * 0.65f;
 				instance.Play();
 			}
 			else if (index == 4) // shooting sound
@@ -364,14 +364,14 @@ namespace ShortCircuit.Models
             }
             else if (index == 9) // enemy death sound
             {
-                Random n = new Random();
-                int wh = n.Next(0, 3);
+                Random rnd = new Random();
+                int which = rnd.Next(0, 3);
                 SoundEffectInstance instance;
-                if (wh == 1)
+                if (which == 1)
                 {
                     instance = soundEnemyDie.CreateInstance();
                 }
-                else if (wh == 2)
+                else if (which == 2)
                 {
                     instance = soundEnemyDie2.CreateInstance();
                 }
@@ -379,13 +379,13 @@ namespace ShortCircuit.Models
                 {
                     instance = soundEnemyDie3.CreateInstance();
                 }
-                instance.Volume = volume*(float)0.8;
+                instance.Volume = volume * 0.8f;
                 instance.Play();
             }
             else if (index == 10) // checkpoint sound
             {
                 SoundEffectInstance instance = soundCheckpoint.CreateInstance();
-                instance.Volume = volume * (float)0.7;
+                instance.Volume = volume * 0.7f;
                 instance.Play();
             }
 		}
