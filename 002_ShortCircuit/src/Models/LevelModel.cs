@@ -559,64 +559,56 @@ namespace ShortCircuit.Models
 			{
 				for (int i = fireLength; i >= 1; i--)
 				{
-					Point tempPoint = new Point(tile.X, tile.Y - i);
-					Vector2 newLoc = TileToFloat(tempPoint);
+					Vector2 newLoc = TileToFloat(new Point(tile.X, tile.Y - i));
 					newLoc.X = newLoc.X + (fireScale / 2);
 					newLoc.Y = newLoc.Y + (fireScale / 2);
-					PhysicsObject fireTile = new Obstacle2(tileFireTex, ConvertUnits.ToSimUnits(newLoc), fireDim, ObstacleType2.Fire);
+					Obstacle2 fireTile = new Obstacle2(tileFireTex, ConvertUnits.ToSimUnits(newLoc), fireDim, ObstacleType2.Fire);
 					objList.AddLast(fireTile);
 					fireList.AddLast(fireTile);
-					Obstacle2 o = (Obstacle2)fireTile;
-					o.horizontal = false;
-					o.upOrLeft = true;
+					fireTile.horizontal = false;
+					fireTile.upOrLeft = true;
 				}
 			}
 			if (fireDown && tile.Y + fireLength < numTilesY)
 			{
 				for (int i = 1; i <= fireLength; i++)
 				{
-					Point tempPoint = new Point(tile.X, tile.Y + i);
-					Vector2 newLoc = TileToFloat(tempPoint);
+					Vector2 newLoc = TileToFloat(new Point(tile.X, tile.Y + i));
 					newLoc.X = newLoc.X + (fireScale / 2);
 					newLoc.Y = newLoc.Y + (fireScale / 2);
-					PhysicsObject fireTile = new Obstacle2(tileFireTex, ConvertUnits.ToSimUnits(newLoc), fireDim, ObstacleType2.Fire);
+					Obstacle2 fireTile = new Obstacle2(tileFireTex, ConvertUnits.ToSimUnits(newLoc), fireDim, ObstacleType2.Fire);
 					objList.AddLast(fireTile);
 					fireList.AddLast(fireTile);
-					Obstacle2 o = (Obstacle2)fireTile;
-					o.horizontal = false;
-					o.upOrLeft = false;
+					fireTile.horizontal = false;
+					fireTile.upOrLeft = false;
 				}
 			}
 			if (fireLeft && tile.X - fireLength > 0)
 			{
 				for (int i = 1; i <= fireLength; i++)
 				{
-					Point tempPoint = new Point(tile.X - i, tile.Y);
-					Vector2 newLoc = TileToFloat(tempPoint);
+					Vector2 newLoc = TileToFloat(new Point(tile.X - i, tile.Y));
 					newLoc.X = newLoc.X + (fireScale / 2);
 					newLoc.Y = newLoc.Y + (fireScale / 2);
-					PhysicsObject fireTile = new Obstacle2(tileFireTex, ConvertUnits.ToSimUnits(newLoc), fireDim, ObstacleType2.Fire);
+					Obstacle2 fireTile = new Obstacle2(tileFireTex, ConvertUnits.ToSimUnits(newLoc), fireDim, ObstacleType2.Fire);
 					objList.AddLast(fireTile);
 					fireList.AddLast(fireTile);
-					Obstacle2 o = (Obstacle2)fireTile;
-					o.horizontal = true;
-					o.upOrLeft = true;
+					fireTile.horizontal = true;
+					fireTile.upOrLeft = true;
 				}
 			}
 			if (fireRight && tile.X + fireLength < numTilesX)
 			{
 				for (int i = 1; i <= fireLength; i++)
 				{
-					Point tempPoint = new Point(tile.X + i, tile.Y);
-					Vector2 newLoc = TileToFloat(tempPoint);
+					Vector2 newLoc = TileToFloat(new Point(tile.X + i, tile.Y));
 					newLoc.X = newLoc.X + (fireScale / 2);
 					newLoc.Y = newLoc.Y + (fireScale / 2);
-					PhysicsObject fireTile = new Obstacle2(tileFireTex, ConvertUnits.ToSimUnits(newLoc), fireDim, ObstacleType2.Fire);
+					Obstacle2 fireTile = new Obstacle2(tileFireTex, ConvertUnits.ToSimUnits(newLoc), fireDim, ObstacleType2.Fire);
 					objList.AddLast(fireTile);
 					fireList.AddLast(fireTile);
-					Obstacle2 o = (Obstacle2)fireTile;
-					o.horizontal = true;
-					o.upOrLeft = false;
+					fireTile.horizontal = true;
+					fireTile.upOrLeft = false;
 				}
 			}
 		}
