@@ -635,7 +635,7 @@ namespace ShortCircuit.Models
 				texture = tileHazardTex;
 			}
 
-			if (!oType.Equals(ObstacleType.Ceiling) && !oType.Equals(ObstacleType.Hazard) && !oType.Equals(ObstacleType.Hazard) && 
+			if (!oType.Equals(ObstacleType.Ceiling) && !oType.Equals(ObstacleType.Hazard) && 
 				!oType.Equals(ObstacleType.Breakable) && tile.X <= numTilesX && tile.Y <= numTilesY && tile.Y > 0 && tile.X > 0 && !gridPlatform[tile.X, tile.Y])
 			{
 				edgesPlatform[tile.X - 1, tile.Y - 1, 0] = !edgesPlatform[tile.X - 1, tile.Y - 1, 0];
@@ -817,7 +817,6 @@ namespace ShortCircuit.Models
 		{
 
 			Vector2 pos = TileToFloat(tile);
-			pos = new Vector2(pos.X , pos.Y);
 			pos = ConvertUnits.ToSimUnits(pos);
 			start = new SensorObject(startBackgroundTex, pos, ConvertUnits.ToSimUnits(new Vector2(50, 50)), SensorType.ENTRY, false, 0);
 			objList.AddLast(start);
