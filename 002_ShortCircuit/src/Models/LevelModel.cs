@@ -201,8 +201,8 @@ namespace ShortCircuit.Models
             soundEnemyDie3 = content.Load<SoundEffect>("music\\crying3");
             soundCheckpoint = content.Load<SoundEffect>("music\\reward");
 
-			pos = new Vector2(900, 700) / 2 / new Vector2(100, 100);
-			orig = new Vector2(backgroundTex.Width / 2, backgroundTex.Height / 2);
+			backgroundPos = new Vector2(900, 700) / 2 / new Vector2(100, 100);
+			backgroundOrigin = new Vector2(backgroundTex.Width / 2, backgroundTex.Height / 2);
             scaleBackground = new Vector2(0.01f, 0.01f);
 
 			sampleObstacle2 = new Obstacle2(tileTex, ConvertUnits.ToSimUnits(TileToFloat(new Point(1, 1))), ConvertUnits.ToSimUnits(new Vector2(DEFAULT_SCALE, DEFAULT_SCALE)), ObstacleType2.Ground);
@@ -286,8 +286,8 @@ namespace ShortCircuit.Models
 			imgList = level.imgList;
 			textList = level.textList;
 			sampleObstacle2 = level.sampleObstacle2;
-			pos = level.pos;
-			orig = level.orig;
+			backgroundPos = level.backgroundPos;
+			backgroundOrigin = level.backgroundOrigin;
 			scaleBackground = level.scaleBackground;
 
 			soundTeleport = level.soundTeleport;
@@ -845,11 +845,11 @@ namespace ShortCircuit.Models
             else if (moving && !shooting && moveHor) enemyTex = cm.Load<Texture2D>("images\\ENEMY_WALK_GUNLESS");
 
 			Vector2 pos = ConvertUnits.ToSimUnits(TileToFloat(tile));
-            Vector2 ds = ConvertUnits.ToSimUnits(new Vector2(14, 37));
+            Vector2 dim = ConvertUnits.ToSimUnits(new Vector2(14, 37));
             float l = ConvertUnits.ToSimUnits(ldist);
             float r = ConvertUnits.ToSimUnits(rdist);
 
-            objList.AddLast(new Enemy(enemyTex, destrTex, pos, ds, shooting, moving, moveHor, sp, l, r, rightFace));
+            objList.AddLast(new Enemy(enemyTex, destrTex, pos, dim, shooting, moving, moveHor, sp, l, r, rightFace));
 		}
 
         public void AddLaser(Vector2 pos)
@@ -888,15 +888,15 @@ namespace ShortCircuit.Models
             return new Point((int)(screenCoordinate.X / this.tileSizeX) + 1, (int)(screenCoordinate.Y / this.tileSizeY) + 1);
 		}
 
-        Vector2 pos;
-        Vector2 orig;
+        Vector2 backgroundPos;
+        Vector2 backgroundOrigin;
         Vector2 scaleBackground;
         Vector2 tilePos;
         public void Draw(LevelView canvas, Camera camera)
         {
 			for (int i = 0; i <= (int)(WIDTH / 1500); i++)
 				for (int j = 0; j <= (int)(HEIGHT / 900); j++)
-                    canvas.DrawSprite(backgroundTex, Color.White, new Vector2(pos.X + backgroundTex.Width * i / 100f, pos.Y + backgroundTex.Height * j / 100f), scaleBackground, 0.0f);
+                    canvas.DrawSprite(backgroundTex, Color.White, new Vector2(backgroundPos.X + backgroundTex.Width * i / 100f, backgroundPos.Y + backgroundTex.Height * j / 100f), scaleBackground, 0.0f);
 
 			node = objList.First;
 			while (node != null)
