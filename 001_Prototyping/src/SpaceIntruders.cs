@@ -89,7 +89,7 @@ namespace Prototyping
 
             // Full screen is used only when the chosen size exactly matches the desktop display
             // mode.
-            if (CscreenW == GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width && CscreenH == GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height)
+            if (CscreenW == FscreenW && CscreenH == FscreenH)
             {
                 graphics.IsFullScreen = true;
             }
